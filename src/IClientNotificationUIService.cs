@@ -1,0 +1,7 @@
+using System.Collections.Generic;
+
+namespace DevExpress.Notifications.Client {
+    public interface IClientNotificationUIService {
+        void ShowNotifications(IEnumerable<IClientNotification> notifications);
+    }
+}
