@@ -40,7 +40,7 @@ namespace DevExpress.Notifications.Client.VisualStudio {
 
         public async Task<bool> OnExpireAsync(IVsUserNotification vsNotification) {
             VsUserNotification notification = GetUserNotification(vsNotification);
-            return await Task.FromResult(provider.OnNotificationDismissed(notification)).ConfigureAwait(false);
+            return await Task.FromResult(provider.OnNotificationExpired(notification)).ConfigureAwait(false);
         }
 
         /// <summary>
