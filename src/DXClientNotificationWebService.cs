@@ -68,9 +68,10 @@ namespace DevExpress.Notifications.Client {
 
         static VSNotificationsSoapClient GetServiceClient() {
             // Transport security means the endpoint must be HTTPS. An http address would be
-            // rejected by the binding.
+            // rejected by the binding. NOTIFICATIONS_SERVICE_URL, when set, replaces the address.
             BasicHttpBinding binding = new BasicHttpBinding(BasicHttpSecurityMode.Transport);
-            EndpointAddress ea = new EndpointAddress(StrServiceUrl);
+            string serviceUrl = Environment.GetEnvironmentVariable("NOTIFICATIONS_SERVICE_URL");
+            EndpointAddress ea = new EndpointAddress(string.IsNullOrEmpty(serviceUrl) ? StrServiceUrl : serviceUrl);
             VSNotificationsSoapClient client = new VSNotificationsSoapClient(binding, ea);
             return client;
         }
