@@ -43,7 +43,7 @@ public class WebServiceTests {
         Install("C-7", Tuple.Create("19.1", 8L), Tuple.Create("19.1", 4L), Tuple.Create("20.2", 2L));
         IClientNotification[] notifications = Ask(new ClientInfo() { UserNo = "C-7" });
         Assert.Equal(new[] { "102", "103", "104" }, notifications.Select(n => n.Identifier));
-        Assert.All(notifications, n => Assert.False(n.IsTransient));
+        Assert.All(notifications, n => Assert.False(Assert.IsType<ClientNotification>(n).IsTransient));
         Assert.Equal("https://localhost/tips/charts", notifications[1].ActionUrl);
 
         // Without client info the request carries no products: only the items for everyone.
