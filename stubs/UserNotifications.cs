@@ -16,6 +16,7 @@ namespace Microsoft.Internal.VisualStudio.UserNotifications {
     }
 
     public interface IVsUserNotification {
+        Guid Provider { get; }
         Guid Identifier { get; }
         string Title { get; set; }
         string Description { get; set; }
@@ -47,7 +48,7 @@ namespace Microsoft.Internal.VisualStudio.UserNotifications {
 
     public class UserNotification : IVsUserNotification {
         public UserNotification(Guid providerId, Guid identifier, string title, string description, object context, bool isTransient) {
-            ProviderId = providerId;
+            Provider = providerId;
             Identifier = identifier;
             Title = title;
             Description = description;
@@ -55,7 +56,7 @@ namespace Microsoft.Internal.VisualStudio.UserNotifications {
             IsTransient = isTransient;
             Creation = DateTime.Now;
         }
-        public Guid ProviderId { get; private set; }
+        public Guid Provider { get; private set; }
         public Guid Identifier { get; private set; }
         public string Title { get; set; }
         public string Description { get; set; }
@@ -86,7 +87,7 @@ namespace Microsoft.Internal.VisualStudio.UserNotifications {
         /// <summary>An empty id gives all of the provider's entries.</summary>
         public IEnumerable<IVsUserNotification> GetNotifications(Guid providerId, Guid id) {
             lock (notifications) {
-                return notifications.Where(n => n.ProviderId == providerId && (id == Guid.Empty || n.Identifier == id)).ToArray();
+                return notifications.Where(n => n.Provider == providerId && (id == Guid.Empty || n.Identifier == id)).ToArray();
             }
         }
         /// <summary>Every entry of every provider, as the hub's window lists them.</summary>
@@ -112,7 +113,7 @@ namespace Microsoft.Internal.VisualStudio.UserNotifications {
         }
         Task<bool> CallProvider(UserNotification notification, Func<IVsUserNotificationProvider, Task<bool>> call) {
             IVsUserNotificationProvider provider;
-            return _notificationProviders.TryGetValue(notification.ProviderId, out provider) ? call(provider) : Task.FromResult(false);
+            return _notificationProviders.TryGetValue(notification.Provider, out provider) ? call(provider) : Task.FromResult(false);
         }
     }
 

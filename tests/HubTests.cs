@@ -67,7 +67,7 @@ public class HubTests {
         Assert.False(await hub.Click(first));
 
         List<string> raised = new List<string>();
-        provider.NotificationClicked += (s, e) => { raised.Add("clicked " + e.Notification.Title); e.Result = e.Notification.Title == "Title 2"; };
+        provider.NotificationClicked += (s, e) => { raised.Add("clicked " + e.Notification.Title); Assert.Equal(provider.GetProviderGuid(), e.Notification.ProviderGuid); e.Result = e.Notification.Title == "Title 2"; };
         provider.NotificationDismissed += (s, e) => raised.Add("dismissed " + e.Notification.Title);
         provider.NotificationExpired += (s, e) => raised.Add("expired " + e.Notification.Title);
         Assert.False(await hub.Click(first));

@@ -21,7 +21,7 @@ namespace DevExpress.Notifications.Client.VisualStudio {
             get { return userNotification; }
         }
         public Guid ProviderGuid {
-            get { return userNotification.Identifier; }
+            get { return userNotification.Provider; }
         }
         /// <summary>
         /// Default GUID format without braces. The duplicate check compares against this text.
