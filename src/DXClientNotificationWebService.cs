@@ -55,12 +55,15 @@ namespace DevExpress.Notifications.Client {
                 return;
             }
             // A failed EndGetNotifications still calls back, with an empty array, so the caller
-            // always gets an answer once the call has begun.
+            // always gets an answer once the call has begun. The client is closed after a reply, and
+            // aborted after a failure.
             try {
                 VSNotification[] notifications = client.EndGetNotifications(ar);
+                client.Close();
                 IClientNotification[] clientNotifications = GetClientNotifications(notifications);
                 state.ExecuteCallback(clientNotifications);
             } catch (Exception ex) {
+                client.Abort();
                 Log.SendException(ex);
                 state.ExecuteCallback(new IClientNotification[0]);
             }
@@ -128,8 +131,9 @@ namespace DevExpress.Notifications.Client {
             if (callback == null) {
                 return;
             }
+            VSNotificationsSoapClient client = null;
             try {
-                VSNotificationsSoapClient client = GetServiceClient();
+                client = GetServiceClient();
                 // The client travels in the async state so the completion callback can call
                 // EndGetNotifications on the same instance.
                 NotificationsAsyncCallbackState state = new NotificationsAsyncCallbackState();
@@ -138,6 +142,9 @@ namespace DevExpress.Notifications.Client {
                 UserInfo userInfo = GetUserInfo(clientInfo);
                 client.BeginGetNotifications(userInfo, new AsyncCallback(BeginGetNotificationsAsyncCallback), state);
             } catch (Exception ex) {
+                if (client != null) {
+                    client.Abort();
+                }
                 Log.SendException(ex);
                 callback(new IClientNotification[0]);
             }
