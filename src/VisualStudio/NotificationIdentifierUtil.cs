@@ -13,8 +13,10 @@ namespace DevExpress.Notifications.Client.VisualStudio {
         /// </summary>
         public static Guid GetGuidIdentifier(string str) {
             byte[] mbytes = Encoding.UTF8.GetBytes(str);  
-            System.Security.Cryptography.SHA1CryptoServiceProvider sha = new System.Security.Cryptography.SHA1CryptoServiceProvider();
-            byte[] result = sha.ComputeHash(mbytes);  
+            byte[] result;
+            using (System.Security.Cryptography.SHA1CryptoServiceProvider sha = new System.Security.Cryptography.SHA1CryptoServiceProvider()) {
+                result = sha.ComputeHash(mbytes);
+            }
             Array.Resize(ref result, 16);
             Guid id = new Guid(result);
             return id;
