@@ -61,7 +61,7 @@ namespace DevExpress.Notifications.Client.VisualStudio {
             if (handler == null) {
                 return false;
             }
-            NotificationExpired(this, new NotificationEventArgs(notification));
+            handler(this, new NotificationEventArgs(notification));
             return true;
         }
         /// <summary>
