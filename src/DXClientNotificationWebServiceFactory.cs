@@ -1,5 +1,3 @@
-using DevExpress.Diagnostics;
-
 namespace DevExpress.Notifications.Client {
     public class DXClientNotificationWebServiceFactory : IClientNotificationWebServiceFactory {
         /// <summary>

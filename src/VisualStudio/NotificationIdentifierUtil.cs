@@ -1,4 +1,5 @@
 using System;
+using System.Security.Cryptography;
 using System.Text;
 
 namespace DevExpress.Notifications.Client.VisualStudio {
@@ -14,7 +15,7 @@ namespace DevExpress.Notifications.Client.VisualStudio {
         public static Guid GetGuidIdentifier(string str) {
             byte[] mbytes = Encoding.UTF8.GetBytes(str);  
             byte[] result;
-            using (System.Security.Cryptography.SHA1CryptoServiceProvider sha = new System.Security.Cryptography.SHA1CryptoServiceProvider()) {
+            using (SHA1CryptoServiceProvider sha = new SHA1CryptoServiceProvider()) {
                 result = sha.ComputeHash(mbytes);
             }
             Array.Resize(ref result, 16);

@@ -1,4 +1,4 @@
-using Microsoft.VisualStudio.Shell.Interop;
+using DevExpress.Diagnostics;
 using System;
 using System.Collections.Generic;
 
@@ -115,7 +115,7 @@ namespace DevExpress.Notifications.Client.VisualStudio {
         /// </summary>
         public void AddNotifications(NotificationProvider notificationProvider, IEnumerable<UserNotificationInfo> notifications, NotificationOptions options) {
             if (options.RemoveAllOldNotifications) {
-                DevExpress.Diagnostics.Log.SendMessage(DevExpress.Diagnostics.LogLevel.Trace, "Removing old notifications");
+                Log.SendMessage(LogLevel.Trace, "Removing old notifications");
                 // Removal covers only this provider's GUID.
                 RemoveAllNotifications(notificationProvider);
             }
@@ -123,7 +123,7 @@ namespace DevExpress.Notifications.Client.VisualStudio {
                 info.IdentifierToGuid();
             }
             if (options.CheckExistingNotifications) {
-                DevExpress.Diagnostics.Log.SendMessage(DevExpress.Diagnostics.LogLevel.Trace, "Check existing notifications");
+                Log.SendMessage(LogLevel.Trace, "Check existing notifications");
                 notifications = RemoveExistingNotifications(notificationProvider, notifications);
             }
             AddVsNotifications(notificationProvider, notifications);

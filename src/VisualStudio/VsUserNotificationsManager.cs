@@ -27,7 +27,7 @@ namespace DevExpress.Notifications.Client.VisualStudio {
         internal static VsUserNotificationsManager GetFromServiceProvider(IServiceProvider serviceProvider) {
             IVsUserNotificationService service = (IVsUserNotificationService)serviceProvider.GetService(typeof(SVsUserNotificationService));
             if(service == null) {
-                Log.SendMessage(DevExpress.Diagnostics.LogLevel.Trace, "Could not get notification service");
+                Log.SendMessage(LogLevel.Trace, "Could not get notification service");
                 return null;
             }
             Task<IVsUserNotificationManager> task = service.GetNotificationManagerAsync();
