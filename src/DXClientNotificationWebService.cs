@@ -17,14 +17,13 @@ namespace DevExpress.Notifications.Client {
         /// true.
         /// </summary>
         private ClientNotification GetClientNotification(VSNotification webNotification) {
-            ClientNotification notification = new ClientNotification() {
+            return new ClientNotification() {
                 Identifier = webNotification.Id,
                 Title = webNotification.Title,
                 Description = webNotification.Description,
                 ActionUrl = webNotification.ActionUrl,
                 IsTransient = false
             };
-            return notification;
         }
         private IClientNotification[] GetClientNotifications(VSNotification[] notifications) {
             // A null reply from the service counts as "no news" rather than an error.
@@ -75,8 +74,7 @@ namespace DevExpress.Notifications.Client {
             BasicHttpBinding binding = new BasicHttpBinding(BasicHttpSecurityMode.Transport);
             string serviceUrl = Environment.GetEnvironmentVariable("NOTIFICATIONS_SERVICE_URL");
             EndpointAddress ea = new EndpointAddress(string.IsNullOrEmpty(serviceUrl) ? StrServiceUrl : serviceUrl);
-            VSNotificationsSoapClient client = new VSNotificationsSoapClient(binding, ea);
-            return client;
+            return new VSNotificationsSoapClient(binding, ea);
         }
         /// <summary>
         /// Builds one entry per installed version. The product-kind flags are widened to ulong, so

@@ -12,14 +12,13 @@ namespace DevExpress.Notifications.Client {
             this.notificationProvider = notificationProvider;
         }
         UserNotificationInfo GetUserNotificationInfo(IClientNotification notification) {
-            UserNotificationInfo info = new UserNotificationInfo() {
+            return new UserNotificationInfo() {
                 Identifier = notification.Identifier,
                 Title = notification.Title,
                 Description = notification.Description,
                 IsTransient = notification.IsTransient,
                 Context = notification.ActionUrl
             };
-            return info;
         }
         List<UserNotificationInfo> GetUserNotificationsInfo(IEnumerable<IClientNotification> notifications) {
             List<UserNotificationInfo> result = new List<UserNotificationInfo>();

@@ -19,8 +19,7 @@ namespace DevExpress.Notifications.Client.VisualStudio {
                 result = sha.ComputeHash(mbytes);
             }
             Array.Resize(ref result, 16);
-            Guid id = new Guid(result);
-            return id;
+            return new Guid(result);
         }
         public static string GetGuidIdentifierString(string str) {
             return GetGuidIdentifier(str).ToString();

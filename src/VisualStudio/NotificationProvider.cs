@@ -20,8 +20,7 @@ namespace DevExpress.Notifications.Client.VisualStudio {
         /// its own.
         /// </summary>
         public virtual Guid GetProviderGuid() {
-            Type type = GetType();
-            return type.GUID;
+            return GetType().GUID;
         }
         /// <summary>
         /// Only usable after NotificationService.RegisterProvider has set the service.
