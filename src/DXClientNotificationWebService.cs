@@ -81,8 +81,8 @@ namespace DevExpress.Notifications.Client {
         /// the mask is sent bit for bit.
         /// </summary>
         static InstalledProductsInfo[] LoadInstalledProducts() {
-            IRegistryService RegistryService = new RegistryServiceImpl();
-            DXProducts products = new DXProducts(RegistryService);
+            IRegistryService registryService = new RegistryServiceImpl();
+            DXProducts products = new DXProducts(registryService);
             DXInstalledProductInfo[] productsInfo = products.GetInstalledProductsByVersion();
             if (productsInfo == null || productsInfo.Length == 0) {
                 return new InstalledProductsInfo[0];
